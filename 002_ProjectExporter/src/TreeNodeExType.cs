@@ -1,0 +1,7 @@
+namespace ProjectExporter
+{
+    /// <summary>
+    /// Kind of value a TreeNodeEx holds.
+    /// </summary>
+    public enum TreeNodeExType { None, String, Value, Path };
+}
