@@ -349,6 +349,16 @@ namespace ProjectExporter
             listView.Add(file);
         }
 
+        public static List<string> DirSearch(string sDir)
+        {
+            return DirSearch(sDir, "");
+        }
+
+        public static void DirSearch(string sDir, ref List<string> files)
+        {
+            DirSearch(sDir, ref files, "");
+        }
+
         public static List<string> DirSearch(string sDir, string strFilter)
         {
             return DirSearch(sDir, strFilter, true);
@@ -1039,6 +1049,11 @@ namespace ProjectExporter
         public static void CopyFolder(string sourcePathFolder, string destPath, bool overrideFiles)
         {
             CopyFolder(sourcePathFolder, destPath, overrideFiles, "", null);
+        }
+
+        public static void CopyFolder(string sourcePathFolder, string destPath, bool overrideFiles, string filter)
+        {
+            CopyFolder(sourcePathFolder, destPath, overrideFiles, filter, null);
         }
 
         public static void CopyFolder(string sourcePathFolder, string destPath, bool overrideFiles, List<string> filterFiles)
