@@ -1411,7 +1411,15 @@ namespace ProjectExporter
         }
         private void ButtonSaveSourcePathAsDefault_Click(object sender, RoutedEventArgs e)
         {
-
+            try
+            {
+                Utils.SetUserSetting("LastSourcePath", TextBoxSelectSourcePath.Text);
+            }
+            catch (Exception ex)
+            {
+                String error = Environment.NewLine + ex.Message + Environment.NewLine + ex.StackTrace;
+                Utils.AppendLog(error);
+            }
         }
 
         /// <summary>
@@ -1453,7 +1461,25 @@ namespace ProjectExporter
 
         private void ButtonOpenIARDestPath_Click(object sender, RoutedEventArgs e)
         {
+            try
+            {
+                String destAppName = TextBoxAppName.Text;
+                String destPathLocal = System.IO.Path.Combine(TextBoxSelectDestPath.Text, destAppName);
 
+                foreach (string path in Utils.DirSearch(destPathLocal, destAppName + ".eww"))
+                {
+                    if (path.ToLower().EndsWith((destAppName + ".eww").ToLower()))
+                    {
+                        Utils.OpenFile(path);
+                        break;
+                    }
+                }
+            }
+            catch (Exception ex)
+            {
+                String error = Environment.NewLine + ex.Message + Environment.NewLine + ex.StackTrace;
+                Utils.AppendLog(error);
+            }
         }
 
         /// <summary>
@@ -1969,11 +1995,11 @@ namespace ProjectExporter
                                                 Utils.SaveFile(ewpDestFile, fileContents, false);
 
                                                 // The debugger settings file has the same base name
-                                                // as the .ewp, with the .ewd extension, and receives
-                                                // the same two-pass replacements.
+                                                // as the .ewp, with the .ewd extension; its copy beside
+                                                // the new .ewp receives the same two-pass replacements.
                                                 String ewdFileName = Path.GetFileNameWithoutExtension(filePath);
                                                 String ewdFileExt = ".ewd";
-                                                String ewdSourceDir = Path.GetDirectoryName(filePath);
+                                                String ewdSourceDir = Path.GetDirectoryName(ewpDestFile);
                                                 String ewdSourceFile = System.IO.Path.Combine(ewdSourceDir, ewdFileName + ewdFileExt);
 
 

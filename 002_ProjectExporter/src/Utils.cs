@@ -1187,8 +1187,20 @@ namespace ProjectExporter
         #endregion
         #region User Settings
 
+        /// <summary>
+        /// Sets the variable for the user, so that it lasts after the program ends.
+        /// </summary>
         public static void SetEnvVar(string name, string value)
         {
+            try
+            {
+                Environment.SetEnvironmentVariable(name, value, EnvironmentVariableTarget.User);
+            }
+            catch (Exception ex)
+            {
+                String error = Environment.NewLine + ex.Message + Environment.NewLine + ex.StackTrace;
+                AppendLog(error);
+            }
         }
 
         /// <summary>
