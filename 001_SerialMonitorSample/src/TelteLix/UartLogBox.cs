@@ -21,13 +21,20 @@ namespace TelteLix
 
         public override void messageReceived(SerialMessage MM)
         {
-
+            if (logBox.InvokeRequired)
+            {
+                logBox.BeginInvoke(new UpdateControlDelegate(updateControl), MM);
+            }
+            else
+            {
+                updateControl(MM);
+            }
         }
 
         private delegate void UpdateControlDelegate(SerialMessage MM);
         public void updateControl(SerialMessage MM)
         {
-
+            logBox.AppendText(MM.portName + ": " + MM.text + System.Environment.NewLine);
         }
     }
 }
