@@ -41,9 +41,10 @@ namespace ProjectExporter
         public bool Replace(string oldValue, string newValue)
         {
             bool replaced = false;
+            oldValue = oldValue.Replace('/', '\\');
             foreach (TreeNodeEx node in GetAllNodes(false))
             {
-                if (node.Value != null && String.Equals(node.Value.Replace('/', '\\'), oldValue.Replace('/', '\\'), StringComparison.OrdinalIgnoreCase))
+                if (node.Value != null && String.Equals(node.Value.Replace('/', '\\'), oldValue, StringComparison.OrdinalIgnoreCase))
                 {
                     node.NewValue = newValue;
                     replaced = true;
