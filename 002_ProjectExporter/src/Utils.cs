@@ -323,7 +323,7 @@ namespace ProjectExporter
                     {
                         foreach (string d in Directory.GetDirectories(sDir))
                         {
-                            SearchFilesInDir(d, ref listView, strFilter, recursive);
+                            SearchFilesInDir(d, ref listView, filter, recursive);
                         }
                     }
                     
@@ -560,8 +560,10 @@ namespace ProjectExporter
                                 }
                             }           
                         }
+                        child_RegKey.Close();
                     }
                 }
+                rrstrykey.Close();
             }
         }
         /// <summary>
@@ -745,17 +747,19 @@ namespace ProjectExporter
                                 }
                             }
                         }
+                        OpenSubKey.Close();
                     }
 
-                    if (result != "")
+                    if (result == "")
                     {
-                        SearchInRegistry(name + SubKey, search, ref result);
+                        SearchInRegistry(name + "\\" + SubKey, search, ref result);
                     }
-                    else
+                    if (result != "")
                     {
                         break;
                     }
                 }
+                rstrykey.Close();
             }
         }
 
@@ -795,8 +799,7 @@ namespace ProjectExporter
         /// </summary>
         public static string GetRegistryValue(string keyName, string filterName)
         {
-            Microsoft.Win32.RegistryKey rstrylmnkey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(keyName);
-
+            using (Microsoft.Win32.RegistryKey rstrylmnkey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(keyName))
             if (rstrylmnkey != null)
             {
                 string[] names = rstrylmnkey.GetValueNames();
@@ -855,7 +858,7 @@ namespace ProjectExporter
         /// </summary>
         public static string GetLastDirectory(string path)
         {
-            int index1 = 0;
+            int index1 = -1;
             int index2 = path.Length;
             if (path[path.Length - 1] == '\\')
             {
@@ -1129,11 +1132,11 @@ namespace ProjectExporter
                 if (!Directory.Exists(destPath))
                 {
                     Directory.CreateDirectory(destPath);
-                    DirectoryInfo diSource = new DirectoryInfo(sourcePathFolder);
-                    DirectoryInfo diTarget = new DirectoryInfo(destPath);
-
-                    MoveFiles(diSource, diTarget);
                 }
+                DirectoryInfo diSource = new DirectoryInfo(sourcePathFolder);
+                DirectoryInfo diTarget = new DirectoryInfo(destPath);
+
+                MoveFiles(diSource, diTarget);
             }
         }
 
@@ -1177,7 +1180,7 @@ namespace ProjectExporter
             FileInfo fi = new FileInfo(source_file_path);
 
             // Any existing destination file is deleted first, because MoveTo does not overwrite.
-            if (File.Exists(dest_file_path))
+            if (File.Exists(dest_file_path) && File.Exists(source_file_path))
             {
                 FileInfo fi2 = new FileInfo(dest_file_path);
                 fi2.Delete();
@@ -1279,10 +1282,13 @@ namespace ProjectExporter
                             new_file_text.AppendLine(line);
                         }
                     }
-                    else if (line == name)
+                    else
                     {
-                        found = true;
-                        break;
+                        new_file_text.AppendLine(line);
+                        if (line == name)
+                        {
+                            found = true;
+                        }
                     }
                 }
             }

@@ -100,6 +100,52 @@ namespace ProjectExporter.Tests
         }
 
         [Fact]
+        public void SettingsRewriteKeepsLinesWithoutAName()
+        {
+            string settings = Path.Combine(temp, "settings.log");
+
+            Utils.SetUserSetting(settings, "", "plain");
+            Utils.SetUserSetting(settings, "LastSourcePath", "C:\\one");
+            Utils.SetUserSetting(settings, "LastSourcePath", "C:\\two");
+
+            Assert.Equal(new[] { "plain", "LastSourcePath:C:\\two" }, File.ReadAllLines(settings));
+            Assert.Equal("C:\\two", Utils.GetUserSetting(settings, "LastSourcePath"));
+        }
+
+        [Fact]
+        public void MoveFileReplacesTheDestinationOnlyWhenTheSourceExists()
+        {
+            string source = Path.Combine(ewpDir, "router_config.h"), dest = Path.Combine(temp, "dest", "app.h");
+            File.WriteAllText(source, "new");
+            Utils.MoveFile(source, dest);
+            Assert.Equal("new", File.ReadAllText(dest));
+
+            Assert.ThrowsAny<IOException>(() => Utils.MoveFile(source, dest));
+            Assert.Equal("new", File.ReadAllText(dest));
+        }
+
+        [Fact]
+        public void SearchInRegistryLooksBelowTheFirstSubkey()
+        {
+            Environment.SetEnvironmentVariable("MONO_REGISTRY_PATH", Path.Combine(temp, "registry"));
+            string key = "SOFTWARE\\ProjectExporterTests" + Guid.NewGuid().ToString("N");
+            using (var deep = Microsoft.Win32.Registry.LocalMachine.CreateSubKey(key + "\\first\\second"))
+            {
+                deep.SetValue("InstallDir", "C:\\Package");
+            }
+            try
+            {
+                string result = "";
+                Utils.SearchInRegistry(key, "InstallDir", ref result);
+                Assert.Equal("C:\\Package", result);
+            }
+            finally
+            {
+                Microsoft.Win32.Registry.LocalMachine.DeleteSubKeyTree(key);
+            }
+        }
+
+        [Fact]
         public void ContainsValueFindsPartOfAnyValueIgnoringCase()
         {
             TreeNodeEx root = new TreeNodeExReader(ewpFile).Node;
