@@ -632,9 +632,9 @@ namespace ProjectExporter
                                             {
                                                 index += s.ToLower().Length;
                                             }
+                                            if (index >= 0)
+                                                break;
                                         }
-                                        if (index >= 0)
-                                            break;
                                     }
 
                                     // If there is no underscore and no role match, index stays -1
@@ -649,7 +649,7 @@ namespace ProjectExporter
                                             MainWindow.SpecialAppNamesAutodetected.Add(specialName.ToLower());
                                         }
 
-                                        subStr.Substring(index + 1);
+                                        subStr = index < subStr.Length ? subStr.Substring(index + 1) : "";
                                     }
                                     ComboItem item2 = new ComboItem("app", protocolName, appConfName, "");
                                     item2.SpecialName = specialName;
@@ -838,12 +838,12 @@ namespace ProjectExporter
                 // sourceFiles and destFiles are paired by index. When the counts differ, each
                 // source file is instead paired with the first destination path that contains its
                 // file name, which may pick a file of the same name from another folder. If no
-                // such path is found, the index pairing stays, and it throws once i passes the end
-                // of destFiles.
+                // such path is found, the index pairing stays, and a source file past the end of
+                // destFiles is skipped.
                 for (int i = 0; i < sourceFiles.Count; i++)
                 {
                     string sourceFile = sourceFiles[i];
-                    string destFile = destFiles[i];
+                    string destFile = i < destFiles.Count ? destFiles[i] : "";
 
                     if (sourceFiles.Count != destFiles.Count)
                     {
@@ -863,7 +863,7 @@ namespace ProjectExporter
 
                     // Utils.GetRelativePath returning "" is treated as "no relative form". Such
                     // files are skipped silently and produce no warning.
-                    if(sourceRelative != "" && destRelative != "")
+                    if(sourceRelative != "" && destFile != "" && destRelative != "")
                     {
 
                         // Only the destination form is written with forward slashes. The source
@@ -1532,7 +1532,12 @@ namespace ProjectExporter
         {
             try
             {
-                SelectSourcePathChangedScan();
+                // Scans started by quick successive path changes run one after another, because
+                // each one clears and refills the same dictionary.
+                lock (AppConfDict)
+                {
+                    SelectSourcePathChangedScan();
+                }
             }
             catch (Exception ex)
             {
@@ -1678,8 +1683,8 @@ namespace ProjectExporter
                                         UseShellExecute = true,
                                         RedirectStandardOutput = false,
                                         WindowStyle = ProcessWindowStyle.Maximized,
-                                        WorkingDirectory = Path.GetDirectoryName(args.Uri.AbsolutePath.ToString()),
-                                        FileName = args.Uri.AbsolutePath.ToString(),
+                                        WorkingDirectory = Path.GetDirectoryName(args.Uri.LocalPath),
+                                        FileName = args.Uri.LocalPath,
                                         Arguments = "",
                                     });
 
@@ -1965,7 +1970,7 @@ namespace ProjectExporter
                                                         // Each path is replaced both as written and with the
                                                         // other slash style, because project files may store
                                                         // either.
-                                                        if (value.Value.Contains("/"))
+                                                        if (!value.Value.Contains("/"))
                                                         {
                                                             fileContents = fileContents.Replace(value.Value.Replace("\\", "/"), value.NewValue.Replace("\\", "/"));
                                                         }
@@ -1980,7 +1985,7 @@ namespace ProjectExporter
                                                     if (value.SecondWave)
                                                     {
                                                         fileContents = fileContents.Replace(value.Value, value.NewValue);
-                                                        if (value.Value.Contains("/"))
+                                                        if (!value.Value.Contains("/"))
                                                         {
                                                             fileContents = fileContents.Replace(value.Value.Replace("\\", "/"), value.NewValue.Replace("\\", "/"));
                                                         }
@@ -2014,7 +2019,7 @@ namespace ProjectExporter
                                                     if (!value.SecondWave)
                                                     {
                                                         fileEwdContents = fileEwdContents.Replace(value.Value, value.NewValue);
-                                                        if (value.Value.Contains("/"))
+                                                        if (!value.Value.Contains("/"))
                                                         {
                                                             fileEwdContents = fileEwdContents.Replace(value.Value.Replace("\\", "/"), value.NewValue.Replace("\\", "/"));
                                                         }
@@ -2030,7 +2035,7 @@ namespace ProjectExporter
                                                     {
                                                         
                                                         fileEwdContents = fileEwdContents.Replace(value.Value, value.NewValue);
-                                                        if (value.Value.Contains("/"))
+                                                        if (!value.Value.Contains("/"))
                                                         {
                                                             fileEwdContents = fileEwdContents.Replace(value.Value.Replace("\\", "/"), value.NewValue.Replace("\\", "/"));
                                                         }
