@@ -1436,18 +1436,10 @@ namespace ProjectExporter
 
                 String folderPath = destPathLocal;
 
-
-                List<string> list = Utils.DirSearch(destPathLocal, destAppName + ".eww");
-                foreach (string path in list)
+                String workspace = FindWorkspace(destPathLocal, destAppName);
+                if (workspace != "")
                 {
-
-                    
-                    if (path.ToLower().EndsWith((destAppName + ".eww").ToLower()))
-                    {
-
-                        folderPath = System.IO.Directory.GetParent(path).FullName;
-                        break;
-                    }
+                    folderPath = System.IO.Directory.GetParent(workspace).FullName;
                 }
                 Utils.OpenFolder(folderPath);
             }
@@ -1466,20 +1458,29 @@ namespace ProjectExporter
                 String destAppName = TextBoxAppName.Text;
                 String destPathLocal = System.IO.Path.Combine(TextBoxSelectDestPath.Text, destAppName);
 
-                foreach (string path in Utils.DirSearch(destPathLocal, destAppName + ".eww"))
-                {
-                    if (path.ToLower().EndsWith((destAppName + ".eww").ToLower()))
-                    {
-                        Utils.OpenFile(path);
-                        break;
-                    }
-                }
+                Utils.OpenFile(FindWorkspace(destPathLocal, destAppName));
             }
             catch (Exception ex)
             {
                 String error = Environment.NewLine + ex.Message + Environment.NewLine + ex.StackTrace;
                 Utils.AppendLog(error);
             }
+        }
+
+        /// <summary>
+        /// The first "&lt;app name&gt;.eww" found under the cloned project, or "" when there is none.
+        /// </summary>
+        private static String FindWorkspace(String destPathLocal, String destAppName)
+        {
+            List<string> list = Utils.DirSearch(destPathLocal, destAppName + ".eww");
+            foreach (string path in list)
+            {
+                if (path.ToLower().EndsWith((destAppName + ".eww").ToLower()))
+                {
+                    return path;
+                }
+            }
+            return "";
         }
 
         /// <summary>
