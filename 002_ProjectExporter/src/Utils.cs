@@ -508,17 +508,17 @@ namespace ProjectExporter
         /// </summary>
         public static void GetRegistryKeys(string key, string parentNameFilter, string nameFilter, ref Dictionary<string, Dictionary<string, string>> keys)
         {
-            Microsoft.Win32.RegistryKey rrstrykey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(key, false);
+            Microsoft.Win32.RegistryKey registryKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(key, false);
             string newKey = "";
             string newNameKey = "";
-            if (rrstrykey != null)
+            if (registryKey != null)
             {
-                string[] parent_names = rrstrykey.GetSubKeyNames();
+                string[] parent_names = registryKey.GetSubKeyNames();
 
                 //Retrieving All Sub Key Names  
-                foreach (string OpenSubKey in parent_names)
+                foreach (string subKeyName in parent_names)
                 {
-                    newKey = key + "\\" + OpenSubKey + "\\";
+                    newKey = key + "\\" + subKeyName + "\\";
                     // Collapses the doubled backslash produced when key already ends with one.
                     newKey = newKey.Replace("\\\\", "\\");
 
@@ -563,7 +563,7 @@ namespace ProjectExporter
                         child_RegKey.Close();
                     }
                 }
-                rrstrykey.Close();
+                registryKey.Close();
             }
         }
         /// <summary>
@@ -723,43 +723,43 @@ namespace ProjectExporter
             // once.
             if (result == "")
             {
-                Microsoft.Win32.RegistryKey rstrykey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(name);
+                Microsoft.Win32.RegistryKey registryKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(name);
                
-                string[] name_of_sub_key = rstrykey.GetSubKeyNames();
+                string[] subKeyNames = registryKey.GetSubKeyNames();
 
-                Microsoft.Win32.RegistryKey OpenSubKey;
-                foreach (string SubKey in name_of_sub_key)
+                Microsoft.Win32.RegistryKey subKey;
+                foreach (string subKeyName in subKeyNames)
                 {
-                    OpenSubKey = rstrykey.OpenSubKey(SubKey);
-                    if (OpenSubKey != null)
+                    subKey = registryKey.OpenSubKey(subKeyName);
+                    if (subKey != null)
                     {
-                        string[] cg = OpenSubKey.GetValueNames();
-                        foreach (string valuesName in cg)
+                        string[] valueNames = subKey.GetValueNames();
+                        foreach (string valuesName in valueNames)
                         {
                             if (valuesName == search)
                             {
                                 try
                                 {
-                                    result = Convert.ToString(OpenSubKey.GetValue(search));
+                                    result = Convert.ToString(subKey.GetValue(search));
                                 }
                                 catch (Exception)
                                 {
                                 }
                             }
                         }
-                        OpenSubKey.Close();
+                        subKey.Close();
                     }
 
                     if (result == "")
                     {
-                        SearchInRegistry(name + "\\" + SubKey, search, ref result);
+                        SearchInRegistry(name + "\\" + subKeyName, search, ref result);
                     }
                     if (result != "")
                     {
                         break;
                     }
                 }
-                rstrykey.Close();
+                registryKey.Close();
             }
         }
 
@@ -799,19 +799,19 @@ namespace ProjectExporter
         /// </summary>
         public static string GetRegistryValue(string keyName, string filterName)
         {
-            using (Microsoft.Win32.RegistryKey rstrylmnkey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(keyName))
-            if (rstrylmnkey != null)
+            using (Microsoft.Win32.RegistryKey registryKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(keyName))
+            if (registryKey != null)
             {
-                string[] names = rstrylmnkey.GetValueNames();
+                string[] names = registryKey.GetValueNames();
                 foreach (string name in names)
                 {
                     if (filterName == name)
                     {
-                        return rstrylmnkey.GetValue(name).ToString();
+                        return registryKey.GetValue(name).ToString();
                     }
                 }
 
-                string[] subnames = rstrylmnkey.GetSubKeyNames();
+                string[] subnames = registryKey.GetSubKeyNames();
                 string result = "";
                 foreach (string subname in subnames)
                 {
@@ -995,17 +995,17 @@ namespace ProjectExporter
         }
 
         /// <summary>
-        /// Despite the parameter name, this is a plain text replace, not a regular expression. The
-        /// file is rewritten in place because uniqueFile is false.
+        /// A plain text replace, not a regular expression. The file is rewritten in place because
+        /// uniqueFile is false.
         /// </summary>
-        public void ReplaceInFile(string filePath, string regex, string content)
+        public void ReplaceInFile(string filePath, string find, string replace)
         {
             if (File.Exists(filePath))
             {
                 string file_text = Utils.LoadFile(filePath);
                 if (file_text != null)
                 {
-                    file_text = file_text.Replace(regex, content);
+                    file_text = file_text.Replace(find, replace);
                     Utils.SaveFile(filePath, file_text, false);
                 }
             }
