@@ -29,11 +29,11 @@ namespace ProjectExporter
             string ret = "";
             // The "app" check ignores case, but the "conf" check below matches only the exact
             // lower-case "conf".
-            if (Type.ToLower() == "app".ToLower())
+            if (Type.ToLower() == "app")
             {
                 ret = GetAppName();
             }
-            else if (Type == "conf".ToLower())
+            else if (Type == "conf")
             {
                 ret = GetConfName();
             }

@@ -653,7 +653,6 @@ namespace ProjectExporter
                                     }
                                     ComboItem item2 = new ComboItem("app", protocolName, appConfName, "");
                                     item2.SpecialName = specialName;
-                                    item2.SpecialName = specialName;
 
                                     if (!comboList.Contains(item2.ToString()))
                                     {
@@ -832,7 +831,7 @@ namespace ProjectExporter
         {
             try
             {
-                string error = "\n"; ;
+                string error = "\n";
                 string sourceEwpPathDir = Path.GetDirectoryName(sourceEwpPath);
                 string destEwpPathDir = Path.GetDirectoryName(destEwpPath);
                 // sourceFiles and destFiles are paired by index. When the counts differ, each
@@ -925,7 +924,7 @@ namespace ProjectExporter
         /// "requireAdministrator" argument marks the relaunched copy, so it does not prompt and
         /// relaunch again when elevation was refused or ineffective.
         /// </summary>
-        public void RequestAdmin1()
+        public void RequestAdminByRelaunch()
         {
              
             WindowsPrincipal principal = new WindowsPrincipal(WindowsIdentity.GetCurrent());
@@ -1026,10 +1025,10 @@ namespace ProjectExporter
                 {
                     string path = System.Windows.Forms.Application.ExecutablePath;
 
-                    String appDir = System.IO.Directory.GetParent(path).FullName.ToString();
-                    String projCloneDir = System.IO.Directory.GetParent(appDir).FullName.ToString();
-                    String connSwDir = System.IO.Directory.GetParent(projCloneDir).FullName.ToString();
-                    String parentDir = System.IO.Directory.GetParent(connSwDir).FullName.ToString();
+                    String appDir = System.IO.Directory.GetParent(path).FullName;
+                    String projCloneDir = System.IO.Directory.GetParent(appDir).FullName;
+                    String connSwDir = System.IO.Directory.GetParent(projCloneDir).FullName;
+                    String parentDir = System.IO.Directory.GetParent(connSwDir).FullName;
 
                     if (System.IO.Directory.Exists(parentDir))
                     {
@@ -1504,13 +1503,13 @@ namespace ProjectExporter
                 bgWorker.DoWork += new DoWorkEventHandler(bgWorker_DoWork);
                 bgWorker.RunWorkerCompleted += new RunWorkerCompletedEventHandler(bgWorker_RunWorkerCompleted);
 
-                asyncComboBoxSelectAppSelectedItem = ((string)(ComboBoxSelectApp.SelectedItem.ToString()));
+                asyncComboBoxSelectAppSelectedItem = ComboBoxSelectApp.SelectedItem.ToString();
                 asyncComboAppSelectedItem = ComboBoxSelectApp.SelectedItem as ComboItem;
                 asyncComboConfSelectedItem = ComboBoxSelectConf.SelectedItem as ComboItem;
                 // The override option is always true for the clone; the checkbox is not read.
                 asyncCheckBoxOverrideFiles = true;
                 asyncTextBoxSelectDestPathText = TextBoxSelectDestPath.Text;
-                asyncComboBoxSelectConfSelectedItem = ((string)(ComboBoxSelectConf.SelectedItem.ToString()));
+                asyncComboBoxSelectConfSelectedItem = ComboBoxSelectConf.SelectedItem.ToString();
                 asyncAppNameTextBoxText = TextBoxAppName.Text;
                 asyncTextBoxSelectSourcePathText = TextBoxSelectSourcePath.Text;
 
@@ -1738,7 +1737,7 @@ namespace ProjectExporter
         /// </summary>
         private void UpdateLogAsync(System.Windows.Controls.RichTextBox richTextBox, List<LinkItem> links)
         {
-            this.Dispatcher.Invoke((Delegate)new UpdateLogCallback(this.UpdateLog), new object[] { richTextBox, links });
+            this.Dispatcher.Invoke(new UpdateLogCallback(this.UpdateLog), new object[] { richTextBox, links });
         }
 
         /// <summary>
@@ -1808,14 +1807,13 @@ namespace ProjectExporter
                                 String comboBoxSelectConfSelectedItem = asyncComboBoxSelectConfSelectedItem;
                                 String destPathLocal = System.IO.Path.Combine(asyncTextBoxSelectDestPathText, asyncAppNameTextBoxText);
                                 String sourcePath = asyncTextBoxSelectSourcePathText;
-                                String srcParserCmdFolderPath = confName;
                                 String sourceEwpPathDir = null;
 
                                 if (AppConfDict[protocolName].ContainsKey( appFolderName))
                                 {
-                                    if (AppConfDict[ protocolName][ appFolderName].ContainsKey( srcParserCmdFolderPath))
+                                    if (AppConfDict[ protocolName][ appFolderName].ContainsKey( confName))
                                     {
-                                        String filePath = AppConfDict[ protocolName][ appFolderName][ srcParserCmdFolderPath];
+                                        String filePath = AppConfDict[ protocolName][ appFolderName][ confName];
 
                                         String fileName = Path.GetFileName(filePath);
 
@@ -1882,7 +1880,7 @@ namespace ProjectExporter
                                                         msg = msg + Thread_CopyAppFolder(reader.Node, filePath, ewpDestFileFull, sourcePath, destPath, protocolSource, comboBoxSelectConfSelectedItem, overrideFiles);
 
 
-                                                        msg = msg + Thread_CopyBoardsFolderFolder(reader.Node, filePath, ewpDestFileFull, sourcePath, destPath, protocolSource, comboBoxSelectConfSelectedItem, overrideFiles);
+                                                        msg = msg + Thread_CopyBoardsFolder(reader.Node, filePath, ewpDestFileFull, sourcePath, destPath, protocolSource, comboBoxSelectConfSelectedItem, overrideFiles);
 
 
                                                         msg = msg + Thread_CopyPlatformFolder(reader.Node, filePath, ewpDestFileFull, sourcePath, destPath, protocolSource, comboBoxSelectConfSelectedItem, overrideFiles);
@@ -2123,7 +2121,6 @@ namespace ProjectExporter
                                                             String WS_DIR = "$WS_DIR$/";
                                                             if (value.Value.ToLower().Contains(WS_DIR.ToLower()))
                                                             {
-                                                                WS_DIR = "$WS_DIR$/";
                                                                 isRelative = true;
                                                             }
                                                            
@@ -2186,7 +2183,7 @@ namespace ProjectExporter
     
     @return: empty string or error message
 */
-        private String Thread_CopyBoardsFolderFolder(TreeNodeEx treeNode, String sourceEwpPath, String destEwpPath, String threadFolder, String confDestPathFolder, String appSource, String confSource, Boolean overrideFiles)
+        private String Thread_CopyBoardsFolder(TreeNodeEx treeNode, String sourceEwpPath, String destEwpPath, String threadFolder, String confDestPathFolder, String appSource, String confSource, Boolean overrideFiles)
         {
             try
             {
@@ -2449,8 +2446,6 @@ namespace ProjectExporter
                         {
                             Utils.DirSearch(platformPath, ref allSourceDocsAvaliable);
                         }
-
-                        String platformPath2 = protocolPath.Replace(examplesPath + "\\", "");
                     }
                     
 
@@ -2476,8 +2471,8 @@ namespace ProjectExporter
                             // A file matches through the mirror list when its path, with the
                             // device name swapped for the board name, contains appName. If the
                             // mirror list is empty, found is never set.
-                            if(file.ToLower().ToLower().Replace(key.ToLower(), mirroredFolers[key].ToLower()).Contains(appName.ToLower()) 
-                                || file.ToLower().ToLower().Contains(appName.ToLower()))
+                            if(file.ToLower().Replace(key.ToLower(), mirroredFolers[key].ToLower()).Contains(appName.ToLower()) 
+                                || file.ToLower().Contains(appName.ToLower()))
                             {
                                 found = true;
                                 break;
