@@ -1949,51 +1949,8 @@ namespace ProjectExporter
                                                 //Clone ewp nodes before replace
                                                 reader.Node.CloneOnlyEwpProject(sourcePath, sourceEwpPathDir, destPath, selectPcVersion, overrideFiles);
 
-                                                // Each node pairs an old Value with its NewValue.
-                                                // The nodes not marked SecondWave are applied to the
-                                                // file text first and the SecondWave nodes after
-                                                // them, so the SecondWave replacements see text the
-                                                // first pass has already rewritten; swapping the
-                                                // passes changes the result.
-                                                List<TreeNodeEx> allSourcePathValuesBeforeReplace = new List<TreeNodeEx>();
-                                                allSourcePathValuesBeforeReplace = reader.Node.GetAllNodes(true);
-
-
-                                                String fileContents = Utils.LoadFile(ewpDestFile);
-
-                                                foreach (TreeNodeEx value in allSourcePathValuesBeforeReplace)
-                                                {
-                                                    if (!value.SecondWave)
-                                                    {
-                                                        fileContents = fileContents.Replace(value.Value, value.NewValue);
-                                                        // Each path is replaced both as written and with the
-                                                        // other slash style, because project files may store
-                                                        // either.
-                                                        if (!value.Value.Contains("/"))
-                                                        {
-                                                            fileContents = fileContents.Replace(value.Value.Replace("\\", "/"), value.NewValue.Replace("\\", "/"));
-                                                        }
-                                                        else
-                                                        {
-                                                            fileContents = fileContents.Replace(value.Value.Replace("/", "\\"), value.NewValue.Replace("/", "\\"));
-                                                        }
-                                                    }
-                                                }
-                                                foreach (TreeNodeEx value in allSourcePathValuesBeforeReplace)
-                                                {
-                                                    if (value.SecondWave)
-                                                    {
-                                                        fileContents = fileContents.Replace(value.Value, value.NewValue);
-                                                        if (!value.Value.Contains("/"))
-                                                        {
-                                                            fileContents = fileContents.Replace(value.Value.Replace("\\", "/"), value.NewValue.Replace("\\", "/"));
-                                                        }
-                                                        else
-                                                        {
-                                                            fileContents = fileContents.Replace(value.Value.Replace("/", "\\"), value.NewValue.Replace("/", "\\"));
-                                                        }
-                                                    }
-                                                }
+                                                List<TreeNodeEx> allSourcePathValuesBeforeReplace = reader.Node.GetAllNodes(true);
+                                                String fileContents = ReplaceNodeValues(Utils.LoadFile(ewpDestFile), allSourcePathValuesBeforeReplace);
 
 
                                                 Utils.SaveFile(ewpDestFile, fileContents, false);
@@ -2007,43 +1964,7 @@ namespace ProjectExporter
                                                 String ewdSourceFile = System.IO.Path.Combine(ewdSourceDir, ewdFileName + ewdFileExt);
 
 
-                                                List<TreeNodeEx> allEwdSourcePathValuesBeforeReplace = new List<TreeNodeEx>();
-                                                allEwdSourcePathValuesBeforeReplace = reader.Node.GetAllNodes(true);
-
-
-                                                String fileEwdContents = Utils.LoadFile(ewdSourceFile);
-
-                                                foreach (TreeNodeEx value in allSourcePathValuesBeforeReplace)
-                                                {
-                                                    if (!value.SecondWave)
-                                                    {
-                                                        fileEwdContents = fileEwdContents.Replace(value.Value, value.NewValue);
-                                                        if (!value.Value.Contains("/"))
-                                                        {
-                                                            fileEwdContents = fileEwdContents.Replace(value.Value.Replace("\\", "/"), value.NewValue.Replace("\\", "/"));
-                                                        }
-                                                        else
-                                                        {
-                                                            fileEwdContents = fileEwdContents.Replace(value.Value.Replace("/", "\\"), value.NewValue.Replace("/", "\\"));
-                                                        }
-                                                    }
-                                                }
-                                                foreach (TreeNodeEx value in allSourcePathValuesBeforeReplace)
-                                                {
-                                                    if (value.SecondWave)
-                                                    {
-                                                        
-                                                        fileEwdContents = fileEwdContents.Replace(value.Value, value.NewValue);
-                                                        if (!value.Value.Contains("/"))
-                                                        {
-                                                            fileEwdContents = fileEwdContents.Replace(value.Value.Replace("\\", "/"), value.NewValue.Replace("\\", "/"));
-                                                        }
-                                                        else
-                                                        {
-                                                            fileEwdContents = fileEwdContents.Replace(value.Value.Replace("/", "\\"), value.NewValue.Replace("/", "\\"));
-                                                        }
-                                                    }
-                                                }
+                                                String fileEwdContents = ReplaceNodeValues(Utils.LoadFile(ewdSourceFile), allSourcePathValuesBeforeReplace);
 
                                                 Utils.SaveFile(ewdSourceFile, fileEwdContents, false);
 
@@ -2171,6 +2092,37 @@ namespace ProjectExporter
         }
 
         
+        /// <summary>
+        /// Each node pairs an old Value with its NewValue. The nodes not marked SecondWave are
+        /// applied to the text first and the SecondWave nodes after them, so the SecondWave
+        /// replacements see text the first pass has already rewritten; swapping the passes changes
+        /// the result.
+        /// </summary>
+        private static String ReplaceNodeValues(String text, List<TreeNodeEx> values)
+        {
+            foreach (Boolean secondWave in new Boolean[] { false, true })
+            {
+                foreach (TreeNodeEx value in values)
+                {
+                    if (value.SecondWave == secondWave)
+                    {
+                        text = text.Replace(value.Value, value.NewValue);
+                        // Each path is replaced both as written and with the other slash style,
+                        // because project files may store either.
+                        if (!value.Value.Contains("/"))
+                        {
+                            text = text.Replace(value.Value.Replace("\\", "/"), value.NewValue.Replace("\\", "/"));
+                        }
+                        else
+                        {
+                            text = text.Replace(value.Value.Replace("/", "\\"), value.NewValue.Replace("/", "\\"));
+                        }
+                    }
+                }
+            }
+            return text;
+        }
+
 /*
     @in: projectTreeNode project tree that will be replaced
     @in: sourceEwpPath filepath of .ewp file with original source
